@@ -32,9 +32,6 @@ namespace Calbevex.BELVIZA.Core
 	{
 		public ResultPropertyAttribute(bool isResult)
 		{
-			IsResult = isResult;
 		}
-
-		public bool IsResult { get; private set; }
 	}
 }

@@ -19,17 +19,11 @@ namespace System.Workflow.ComponentModel
 
 	public class DependencyProperty
 	{
-		private DependencyProperty(string name, Type propertyType, Type ownerType, PropertyMetadata metadata)
+		private DependencyProperty(PropertyMetadata metadata)
 		{
-			Name = name;
-			PropertyType = propertyType;
-			OwnerType = ownerType;
 			DefaultMetadata = metadata;
 		}
 
-		public string Name { get; private set; }
-		public Type PropertyType { get; private set; }
-		public Type OwnerType { get; private set; }
 		public PropertyMetadata DefaultMetadata { get; private set; }
 
 		public static DependencyProperty Register(string name, Type propertyType, Type ownerType)
@@ -39,7 +33,7 @@ namespace System.Workflow.ComponentModel
 
 		public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
 		{
-			return new DependencyProperty(name, propertyType, ownerType, defaultMetadata);
+			return new DependencyProperty(defaultMetadata);
 		}
 	}
 
@@ -76,14 +70,10 @@ namespace System.Workflow.ComponentModel.Compiler
 		public ValidationError(string errorText, int errorNumber, bool isWarning, string propertyName)
 		{
 			ErrorText = errorText;
-			ErrorNumber = errorNumber;
-			IsWarning = isWarning;
 			PropertyName = propertyName;
 		}
 
 		public string ErrorText { get; private set; }
-		public int ErrorNumber { get; private set; }
-		public bool IsWarning { get; private set; }
 		public string PropertyName { get; private set; }
 	}
 
