@@ -125,6 +125,10 @@ namespace Calbevex.BELVIZA.Tests
 			Assert.All(Run(input, 0).BrightnessImages, image => Assert.Equal(128, ((Bitmap)image).GetPixel(0, 0).R));
 			// Level 75 at range 25 truncates to 18 percent: 18 * 255 / 100 = 45.
 			Assert.Equal(128 + 45, ((Bitmap)Run(input, 25).BrightnessImages[7]).GetPixel(0, 0).R);
+			// The middle image stays at Brightness: 40 percent is 40 * 255 / 100 = 102.
+			var activity = new ImageBrightnessActivity { InputImage = input, Brightness = 40 };
+			activity.Execute();
+			Assert.Equal(128 + 102, ((Bitmap)activity.BrightnessImages[4]).GetPixel(0, 0).R);
 		}
 
 		[Fact]

@@ -410,11 +410,11 @@ namespace Calbevex.BELVIZA.CustomActivities.ImageBrightness
 				ImageFormat outputFormat = ImageFormat.Jpeg;
 				for (var count = 0; count < imageCount; count++)
 				{
-					// The level is scaled by the range in percent. Example: range 25 with level
-					// -100 gives 25 * -100 / 100 = -25, and with level 75 gives 18, since integer
-					// division truncates toward zero. The input must be a Bitmap or the cast
-					// throws.
-					var bitmap = ImageProcessing.ChangeImageBrightness((Bitmap)InputImage, BrightnessRange * Brightnesses[count] / MaxBrightness);
+					// The level's distance from Brightness is scaled by the range in percent.
+					// Example: Brightness 0 and range 25 with level -100 gives 25 * -100 / 100 = -25,
+					// and with level 75 gives 18, since integer division truncates toward zero.
+					// The input must be a Bitmap or the cast throws.
+					var bitmap = ImageProcessing.ChangeImageBrightness((Bitmap)InputImage, Brightness + BrightnessRange * (Brightnesses[count] - Brightness) / MaxBrightness);
 					brightenedImages[count] = bitmap;
 					// Each copy is encoded as JPEG bytes at 96. The Bitmap itself is kept as well,
 					// for BrightnessImages.
