@@ -358,14 +358,12 @@ namespace Calbevex.BELVIZA.CustomActivities.ImageBrightness
 			// out-of-range value set at run time goes straight into the level calculation.
 			if (Brightness < MinBrightness || Brightness > MaxBrightness)
 			{
-				var ve2 = new ValidationError(string.Format(SR.GetString("ValueNotInRange"), MinBrightness, MaxBrightness), 0, false, "Brightness");
-				errors.Add(ve2);
+				errors.Add(new ValidationError(string.Format(SR.GetString("ValueNotInRange"), MinBrightness, MaxBrightness), 0, false, "Brightness"));
 			}
 
 			if (BrightnessRange < MinBrightnessRange || BrightnessRange > MaxBrightnessRange)
 			{
-				var ve2 = new ValidationError(string.Format(SR.GetString("ValueNotInRange"), MinBrightnessRange, MaxBrightnessRange), 0, false, "BrightnessRange");
-				errors.Add(ve2);
+				errors.Add(new ValidationError(string.Format(SR.GetString("ValueNotInRange"), MinBrightnessRange, MaxBrightnessRange), 0, false, "BrightnessRange"));
 			}
 		}
 
@@ -400,8 +398,7 @@ namespace Calbevex.BELVIZA.CustomActivities.ImageBrightness
 				for ( var i = 0; i < imageCount; ++i)
 				{
 					// Evenly spread from Brightness - 100 to Brightness + 100
-					var current = Brightness + MinBrightness + i * (MaxBrightness - MinBrightness) / (imageCount -1);
-					Brightnesses[i] = current;
+					Brightnesses[i] = Brightness + MinBrightness + i * (MaxBrightness - MinBrightness) / (imageCount -1);
 				}
 
 				var brightenedImages = new System.Drawing.Image[imageCount];

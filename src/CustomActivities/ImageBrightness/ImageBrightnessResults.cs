@@ -42,8 +42,7 @@ namespace Calbevex.BELVIZA.CustomActivities.ImageBrightness
 
 			if (value is byte[])
 			{
-				byte[] data = (byte[]) value;
-				return System.Convert.ToBase64String(data);
+				return System.Convert.ToBase64String((byte[]) value);
 			}
 
 			if (value is System.DateTime)
