@@ -26,12 +26,12 @@ namespace Calbevex.BELVIZA.Utilities
 			// The resource type is found by scanning this assembly, so adding any other type whose
 			// full name ends with "Strings" can change which resources are used, depending on the
 			// order GetTypes returns them.
-			Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
-			foreach (Type tempType in thisExe.GetTypes())
+			Assembly thisAssembly = System.Reflection.Assembly.GetExecutingAssembly();
+			foreach (Type type in thisAssembly.GetTypes())
 			{
-				if (tempType.FullName.EndsWith("Strings"))
+				if (type.FullName.EndsWith("Strings"))
 				{
-					ResourceManager = new System.Resources.ResourceManager(tempType.FullName,thisExe);
+					ResourceManager = new System.Resources.ResourceManager(type.FullName,thisAssembly);
 					return;
 				}
 			}
