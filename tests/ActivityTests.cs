@@ -30,7 +30,7 @@ namespace Calbevex.BELVIZA.Tests
 			return activity;
 		}
 
-		#region Jobs
+		#region Designer and run
 
 		[Fact]
 		public void ToolboxShowsResourceTexts()
@@ -105,7 +105,7 @@ namespace Calbevex.BELVIZA.Tests
 			Assert.Null(activity.BrightnessImages);
 		}
 
-		#endregion Jobs
+		#endregion Designer and run
 
 		#region Rules
 
